@@ -53,13 +53,14 @@ namespace caltevia.velsatro.DataClient.CommandLine.PresentationExport
             var exportedCount = 0;
             foreach (var presentation in folder.Presentations)
             {
-                if (presentation.FilePath == null || !File.Exists(Path.Combine(syncDirectory, presentation.FilePath)))
+                var syncedFile = presentation.FilePath == null ? null : Path.Combine(syncDirectory, presentation.FilePath);
+                if (syncedFile == null || !File.Exists(syncedFile))
                 {
                     continue;
                 }
 
                 var exportFile = _exportRenameHelper.GetRenamedPathForCopying(folderPath, presentation.Name) + ".pptx";
-                _presentationFilePreparer.PrepareFile(Path.Combine(syncDirectory, presentation.FilePath), exportFile);
+                _presentationFilePreparer.PrepareFile(syncedFile, exportFile);
                 exportedCount++;
             }
 
