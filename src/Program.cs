@@ -29,7 +29,7 @@ namespace caltevia.velsatro.DataClient.CommandLine
 
             System.Console.WriteLine();
             System.Console.WriteLine("velsatro solnoRix Version {0}.{1}.{2} (C) {3} velsatro GmbH",
-                version.Major, version.Minor, version.Revision, "2024");
+                version.Major, version.Minor, version.Build, "2024");
             System.Console.WriteLine();
         }
     }

@@ -133,6 +133,12 @@ public sealed class JobTests : IDisposable
         Assert.Equal("deck p2\n", File.ReadAllText(TempPath("export/Sales_Marketing/Quarterly Review(2).pptx")));
         Assert.Equal(["Sales_Marketing"], Directory.GetDirectories(TempPath("export")).Select(Path.GetFileName));
         Assert.False(Directory.Exists(TempPath("export/Sales_Marketing/Archive")));
+
+        var longRoot = TempPath(new string('x', 200) + "/" + new string('y', 60));
+        var longRun = _cli.Run(_temp, "presentationexport", "-o", longRoot, "--endpointUrl", _cli.EndpointUrl);
+        Assert.True(longRun.ExitCode == 0, longRun.Output);
+        Assert.Equal(["(2).pptx", ".pptx"],
+            Directory.GetFiles(Path.Combine(longRoot, "Sales_Marketing")).Select(Path.GetFileName).Order(StringComparer.Ordinal));
     }
 
     [Fact]

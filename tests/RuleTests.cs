@@ -68,6 +68,7 @@ public class RuleTests
         Assert.Equal(Path.Combine(top, "Deck_1"), deck);
         File.WriteAllText(deck + ".pptx", "");
         Assert.Equal(deck + "(2)", helper.GetRenamedPathForCopying(top, "Deck/1"));
+        Assert.Equal(Path.Combine("out", new string('n', 238)), helper.GetRenamedPathForCopying("out", new string('n', 300)));
 
         Assert.Equal(Path.Combine(top, "Folder002"), helper.GetFinalFolderPath("Deep", top, 5));
         Assert.Equal(Path.Combine(top, "Folder003"), helper.GetFinalFolderPath("Deeper", top, 6));

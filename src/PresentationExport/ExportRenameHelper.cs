@@ -40,7 +40,7 @@ namespace caltevia.velsatro.DataClient.CommandLine.PresentationExport
             // folder.
             if (elementName == "")
             {
-                currentElementPath += @"\";
+                currentElementPath += Path.DirectorySeparatorChar;
             }
 
             // The returned path has no ".pptx" extension; the extension is only used for the
@@ -141,13 +141,13 @@ namespace caltevia.velsatro.DataClient.CommandLine.PresentationExport
                 basename = name.Substring(0, maxFilenameLength - extraLength);
             }
 
-            var fullPath = Path.Combine(currentFolderPath, name);
+            var fullPath = Path.Combine(currentFolderPath, basename);
             const int maxPathLength = 260;
             if (fullPath.Length + extraLength > maxPathLength)
             {
                 // Trims so that folder path plus name plus the reserved 10 characters stays within
-                // 260; Path.Combine's separator is not counted here.
-                basename = basename.Substring(0, maxPathLength - (currentFolderPath.Length + extraLength));
+                // 260, down to an empty name; Path.Combine's separator is not counted here.
+                basename = basename.Substring(0, Math.Max(0, maxPathLength - (currentFolderPath.Length + extraLength)));
             }
             return basename;
         }

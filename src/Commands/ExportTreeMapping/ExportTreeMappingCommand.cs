@@ -45,8 +45,8 @@ public class ExportTreeMappingCommand : AsyncCommand<ExportTreeMappingCommandSet
         }
         catch(Exception ex)
         {
-            // Only the inner exception's message is logged, which may be empty.
-            _logWrapper.Error("An error occurred while exporting feature tree mapping. {0}", ex.InnerException?.Message);
+            // The inner exception's message is logged where there is one, else the exception's own.
+            _logWrapper.Error("An error occurred while exporting feature tree mapping. {0}", (ex.InnerException ?? ex).Message);
             return -1;
         }
     }

@@ -42,9 +42,8 @@ public class GetSettingsCommand : AsyncCommand<GetSettingsCommandSettings>
         }
         catch (Exception ex)
         {
-            // Only the inner exception's message is logged, so an exception without an inner one
-            // logs an empty reason.
-            _logWrapper.Error("An error occurred while reading settings. {0}", ex.InnerException?.Message);
+            // The inner exception's message is logged where there is one, else the exception's own.
+            _logWrapper.Error("An error occurred while reading settings. {0}", (ex.InnerException ?? ex).Message);
             return -1;
         }
     }
