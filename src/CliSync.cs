@@ -207,8 +207,8 @@ namespace caltevia.velsatro.DataClient.CommandLine
             {
                 await ticketHandler.RequestTicket(TicketCategory.Manifest);
 
-                var lw = new SettingsReader(Options, _loader);
-                return await Task.FromResult(await lw.GetAllSettings(source));
+                var settingsReader = new SettingsReader(Options, _loader);
+                return await settingsReader.GetAllSettings(source);
             }
             finally
             {
@@ -318,8 +318,8 @@ namespace caltevia.velsatro.DataClient.CommandLine
             // The P format prints a fraction 0.25 as 25.00 %, with spacing that depends on
             // culture.
             var registerProgress = _loader.ComponentContainer.Resolve<IRegisterSyncProgressEvents>();
-            registerProgress.SyncStarted += (c, x) => Logger.Info("[SYNC PROGRESS] Sync started.");
-            registerProgress.SyncFinished += (c, x) => Logger.Info("[SYNC PROGRESS] Sync finished.");
+            registerProgress.SyncStarted += (sender, args) => Logger.Info("[SYNC PROGRESS] Sync started.");
+            registerProgress.SyncFinished += (sender, args) => Logger.Info("[SYNC PROGRESS] Sync finished.");
             registerProgress.SyncFailed += (sender, args) => Logger.Error(args.Error, "[SYNC PROGRESS] Sync failed.");
             registerProgress.SyncProgress += (sender, args) => Logger.Info($"[SYNC PROGRESS] {args.SyncPhase}{(!string.IsNullOrWhiteSpace(args.SubPhaseName) ? ": " + args.SubPhaseName : string.Empty)} ({args.SyncPhaseProgress:P}) - {args.SubPhaseType}{(!string.IsNullOrWhiteSpace(args.ProgressDetailValue) ? ": " + args.ProgressDetailValue : string.Empty)} ({args.ElementsInPhaseProgress:P})");
 
