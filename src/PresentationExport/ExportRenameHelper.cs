@@ -109,7 +109,7 @@ namespace caltevia.velsatro.DataClient.CommandLine.PresentationExport
             {
                 _currentFolderIdAfterMaxLevel++;
                 // The counter is incremented before use, so the first deep folder is "Folder002".
-                return "Folder" + _currentFolderIdAfterMaxLevel.ToString("D" + 3.ToString());
+                return "Folder" + _currentFolderIdAfterMaxLevel.ToString("D3");
             }
             else if (validFolderName.Length < 8)
             {

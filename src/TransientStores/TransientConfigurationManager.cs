@@ -73,9 +73,9 @@ namespace caltevia.velsatro.DataClient.CommandLine.TransientStores
             var route = uri.AbsolutePath.Trim('/');
             if (route.Contains('/'))
             {
-                string t = route;
-                route = t.Substring(t.LastIndexOf('/') + 1);
-                path = "/" + t.Substring(0, t.Length - route.Length - 1);
+                var fullRoute = route;
+                route = fullRoute.Substring(fullRoute.LastIndexOf('/') + 1);
+                path = "/" + fullRoute.Substring(0, fullRoute.Length - route.Length - 1);
             }
 
             // The port appears only when it is not the scheme default.
